@@ -523,6 +523,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         playBoostScale = scale;
         BackGroundManager.Inst.ChangeBoostScale();
+        knightScript.ChangeBoostScale();
     }
 
 	void SetCharacterLevel(int level)
@@ -830,7 +831,7 @@ public class GameManager : MonoSingleton<GameManager>
 
 	public void PopUpOK(POPUP_TYPE type)
 	{
-		if(type == POPUP_TYPE.POPUP_EXIT)
+		if(type == POPUP_TYPE.POPUP_QUIT)
 		{
 			UIManager.Inst.ChangeToBlack();
 			GameExit();
@@ -847,21 +848,21 @@ public class GameManager : MonoSingleton<GameManager>
 		}
 		else if(type == POPUP_TYPE.POPUP_LEVELUP)
 		{
-			gold += GetLevelUpCost();
+			gold -= GetLevelUpCost();
 			OnLevelUpButtonPressed();
 			UIGameEtc_Script.current.GoldChange();
 			UIShop_Script.current.RefreshShop();
 		}
 		else if(type == POPUP_TYPE.POPUP_SKILLUP)
 		{
-			gold += GetSkillUpCost();
+			gold -= GetSkillUpCost();
 			OnSkillLevelUp();
 			UIGameEtc_Script.current.GoldChange();
 			UIShop_Script.current.RefreshShop();
 		}
 		else if(type == POPUP_TYPE.POPUP_TOUCHUP)
 		{
-			gold += GetTouchUpCost();
+			gold -= GetTouchUpCost();
 			OnTouchLevelUp();
 			UIGameEtc_Script.current.GoldChange();
 			UIShop_Script.current.RefreshShop();

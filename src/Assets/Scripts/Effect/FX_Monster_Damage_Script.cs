@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class FX_Monster_Damage_Script : FX_Sprite_Script {
+	protected override Sprite[] GetSprites()
+	{
+		return GameManager.Inst.GetFXDamageSprites();
+	}
+}
