@@ -1,5 +1,7 @@
 // Starts the game as the example does: each test on a fresh scene and its own preferences file.
 using System;
+using System.Collections.Generic;
+using System.Text.RegularExpressions;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -34,4 +36,38 @@ public class Play
 	}
 
 	public string Look() { return Do("look"); }
+
+	// Frames pass until the condition holds, for at most that many seconds of game time.
+	public bool WaitFor(Func<bool> condition, float seconds)
+	{
+		for (float waited = 0; waited < seconds; waited += 0.1f)
+		{
+			if (condition()) return true;
+			Do("wait 0.1");
+		}
+		return condition();
+	}
+
+	// Through the gate into that stage's battle.
+	public Play InBattle(int stage = 1, string answer = null)
+	{
+		Do("click gate", "wait 3", "click Gate_Ndummy_" + stage, "click Gate_Ndummy_" + stage);
+		if (answer != null) Do("click " + answer);
+		Do("wait 4");
+		return this;
+	}
+
+	// The monsters on screen, found as a tap finds them.
+	public List<Monster_Script> Monsters()
+	{
+		List<Monster_Script> found = new List<Monster_Script>();
+		foreach (Match m in Regex.Matches(Look(), @"^(Slime|Skeleton|Orc|Werwolf|Dragon) Prefab\(Clone\) at (\d+),(\d+)", RegexOptions.Multiline))
+		{
+			Ray ray = Camera.main.ScreenPointToRay(new Vector3(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value), 0));
+			Collider2D hit = Physics2D.Raycast(ray.origin, ray.direction).collider;
+			Monster_Script monster = hit != null ? hit.GetComponent<Monster_Script>() : null;
+			if (monster != null && !found.Contains(monster)) found.Add(monster);
+		}
+		return found;
+	}
 }

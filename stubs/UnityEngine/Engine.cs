@@ -219,12 +219,11 @@ namespace UnityEngine
 		static string Describe(UIWidget w)
 		{
 			UILabel label = w as UILabel;
-			if (label != null) return ": \"" + label.text.Replace("\n", " ") + "\"";
 			UISprite sprite = w as UISprite;
-			if (sprite == null) return "";
-			string s = ": sprite " + sprite.spriteName;
-			if (sprite.fillAmount < 1f) s += " fill " + F(sprite.fillAmount);
-			Color c = sprite.color;
+			string s = "";
+			if (label != null) s = ": \"" + label.text.Replace("\n", " ") + "\"";
+			else if (sprite != null) s = ": sprite " + sprite.spriteName + (sprite.fillAmount < 1f ? " fill " + F(sprite.fillAmount) : "");
+			Color c = w.color;
 			if (c.r < 1f || c.g < 1f || c.b < 1f) s += " color " + F(c.r) + "," + F(c.g) + "," + F(c.b);
 			return s;
 		}
