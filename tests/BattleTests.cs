@@ -87,7 +87,9 @@ public class BattleTests
 		Assert.Equal(2f, knight.timeScale);
 		string boosted = game.Do("touch 900 500", "look");
 		Assert.Contains("color 1.00,0.00,0.00", boosted);
-		Assert.Contains("wind at", game.Do("wait 0.5", "look"));
+		string later = game.Do("wait 0.5", "look");
+		Assert.Contains("wind at", later);
+		Assert.InRange((Offset(later, "sky") - Offset(boosted, "sky") + 1) % 1, 0.13f, 0.17f);
 		Assert.Equal(1f, game.WaitFor(() => GameManager.Inst.playBoostScale == 1, 30) ? knight.timeScale : 0);
 	}
 

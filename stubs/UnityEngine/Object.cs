@@ -20,7 +20,6 @@ namespace UnityEngine
 		public static Object Instantiate(Object original) { return Prefab.Instantiate((GameObject)original); }
 		public static void DestroyImmediate(Object obj) { Engine.Destroy(obj as GameObject); }
 		public static void DontDestroyOnLoad(Object target) { }
-		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
 
 		public static Object FindObjectOfType(Type type)
 		{

@@ -63,8 +63,6 @@ namespace UnityEngine
 
 	public class Camera : Behaviour
 	{
-		public bool orthographic = true;
-
 		public static Camera main { get { return (Camera)FindObjectOfType(typeof(Camera)); } }
 
 		public Ray ScreenPointToRay(Vector3 position)

@@ -9,7 +9,6 @@ namespace UnityEngine
 	{
 		public static float timeScale = 1f;
 		public static float deltaTime { get { return timeScale / 30f; } }
-		public static float time { get { return (float)Engine.time; } }
 	}
 
 	public enum KeyCode { Escape }
@@ -18,7 +17,7 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public TouchPhase phase;
-		public Vector2 position, deltaPosition;
+		public Vector2 deltaPosition;
 	}
 
 	// Device state the host sets for one frame.
@@ -35,7 +34,7 @@ namespace UnityEngine
 		public static void TouchScreen(float x, float y)
 		{
 			mousePosition = new Vector3(x, y, 0);
-			touches = new[] { new Touch { phase = TouchPhase.Began, position = mousePosition } };
+			touches = new[] { new Touch { phase = TouchPhase.Began } };
 		}
 
 		internal static void Clear()
@@ -158,6 +157,5 @@ namespace UnityEngine
 	public class SpriteRenderer : Renderer
 	{
 		public Sprite sprite;
-		public Color color = Color.white;
 	}
 }

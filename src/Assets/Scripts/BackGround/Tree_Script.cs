@@ -1,6 +1,8 @@
 using UnityEngine;
 
 public class Tree_Script : BGObject_Script {
+	float boostScale;
+
 	void Awake () {
 		transform.localScale = new Vector3(100f, 100f, 1f);
 		speed = 300f;
@@ -12,13 +14,17 @@ public class Tree_Script : BGObject_Script {
 		ResetPos(Random.Range(700f, 760f), 120f, 170f, 3f);
 	}
 
-	// the speed reads playBoostScale every frame
+	void OnEnable () {
+		ChangeBoostScale();
+	}
+
 	public void ChangeBoostScale()
 	{
+		boostScale = GameManager.Inst.playBoostScale;
 	}
 
 	protected override float GetSpeed()
 	{
-		return speed * GameManager.Inst.playBoostScale;
+		return speed * boostScale;
 	}
 }

@@ -31,10 +31,6 @@ public class MonsterWaveAtt
 
 	public MonsterAtt GetMonsterAtt(int type)
 	{
-		if(type < 0 || type >= monsterAtts.Length)
-		{
-			return null;
-		}
 		return monsterAtts[type];
 	}
 }

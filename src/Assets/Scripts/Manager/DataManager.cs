@@ -97,7 +97,7 @@ public class DataManager : MonoSingleton<DataManager>
 
 	static T GetRow<T>(T[] atts, int index) where T : class
 	{
-		if(atts == null || index < 1 || index > atts.Length)
+		if(index < 1 || index > atts.Length)
 		{
 			return null;
 		}
