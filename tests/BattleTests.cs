@@ -5,18 +5,6 @@ using Xunit;
 
 public class BattleTests
 {
-	static Play Saved(int level, int gate = 0, int wave = 0, int option = 21)
-	{
-		return new Play(() =>
-		{
-			EncryptedPlayerPrefs.SetInt("characterLV", level);
-			EncryptedPlayerPrefs.SetInt("openGate", System.Math.Max(gate, 1));
-			EncryptedPlayerPrefs.SetInt("currentGate", gate);
-			EncryptedPlayerPrefs.SetInt("waveSubCnt", wave);
-			EncryptedPlayerPrefs.SetInt("option", option);
-		}).InTown();
-	}
-
 	static float Offset(string screen, string tile)
 	{
 		return float.Parse(Regex.Match(screen, tile + @" at \d+,\d+ offset ([\d.]+)").Groups[1].Value);
@@ -50,7 +38,7 @@ public class BattleTests
 	[Fact]
 	public void TheKnightHitsMonstersInReachAndTheyDropGold()
 	{
-		Play game = Saved(1).InBattle();
+		Play game = new Play().InTown().InBattle();
 		Assert.True(game.WaitFor(() => game.Look().Contains("UI GoldDrop Prefab(Clone)"), 30));
 		string screen = game.Look();
 		Assert.Matches("UI GoldDrop Prefab\\(Clone\\): \"\\+\\d+G\"", screen);
@@ -71,7 +59,7 @@ public class BattleTests
 	[Fact]
 	public void TouchesHurtMonstersAndFeverBoostsTheBattle()
 	{
-		Play game = Saved(1).InBattle();
+		Play game = new Play().InTown().InBattle();
 		game.WaitFor(() => game.Monsters().Any(m => m.transform.position.x < 400), 20);
 		Monster_Script monster = game.Monsters().First(m => m.transform.position.x < 400);
 		Vector3 p = Camera.main.WorldToScreenPoint(monster.transform.position);
@@ -96,7 +84,7 @@ public class BattleTests
 	[Fact]
 	public void SkillsCastFromTheGaugeAndVibrate()
 	{
-		Play game = Saved(1).InBattle();
+		Play game = new Play().InTown().InBattle();
 		Assert.True(game.WaitFor(() => game.Look().Contains("Skill2Button: sprite s1_on"), 120));
 		game.Do("click Skill2Button", "wait 0.3");
 		Assert.Equal(400, Knight().GetComponent<CircleCollider2D>().radius);
@@ -119,7 +107,7 @@ public class BattleTests
 	[Fact]
 	public void NoVibrationWhenItIsOff()
 	{
-		Play game = Saved(1, option: 20).InBattle();
+		Play game = Play.Saved(option: 20).InTown().InBattle();
 		Assert.True(game.WaitFor(() => game.Look().Contains("Skill2Button: sprite s1_on"), 120));
 		game.Do("click Skill2Button", "wait 1");
 		Assert.Equal(0, Handheld.vibrations);
@@ -128,7 +116,7 @@ public class BattleTests
 	[Fact]
 	public void WavesComeEvery120SecondsWithAMiddleBossAt90()
 	{
-		Play game = Saved(10, gate: 1, wave: 6).InBattle(1, "Ok Button");
+		Play game = Play.Saved(level: 10, currentGate: 1, wave: 6).InTown().InBattle(1, "Ok Button");
 		float gauge = Engine.Find("UI Map Gage").transform.localPosition.x;
 		game.Do("wait 85");
 		Assert.DoesNotContain(game.Monsters(), m => m.transform.localScale.x > 1);
@@ -143,7 +131,7 @@ public class BattleTests
 	[Fact]
 	public void TheDragonCallsMonstersAsItsHpFallsAndItsDeathStartsTheNextWave()
 	{
-		Play game = Saved(60, gate: 1, wave: 8).InBattle(1, "Ok Button");
+		Play game = Play.Saved(level: 60, currentGate: 1, wave: 8).InTown().InBattle(1, "Ok Button");
 		Assert.True(game.WaitFor(() => game.Look().Contains("Dragon Prefab(Clone) at"), 150));
 		Assert.Single(game.Monsters());
 		Monster_Script dragon = game.Monsters()[0];
@@ -158,7 +146,7 @@ public class BattleTests
 	[Fact]
 	public void TheThirdDragonTakesTheKnightHomeAndOpensTheNextGate()
 	{
-		Play game = Saved(99, gate: 1, wave: 24).InBattle(1, "Ok Button");
+		Play game = Play.Saved(level: 99, currentGate: 1, wave: 24).InTown().InBattle(1, "Ok Button");
 		Assert.True(game.WaitFor(() => game.Look().Contains("OptionButton: button"), 200));
 		string town = game.Do("wait 3", "look");
 		Assert.Contains("Knight Prefab(Clone) at 512,150", town);
@@ -172,7 +160,7 @@ public class BattleTests
 	[Fact]
 	public void PauseStopsTheGameAndStartsItAgain()
 	{
-		Play game = Saved(1).InBattle();
+		Play game = new Play().InTown().InBattle();
 		string paused = game.Do("click PauseButton", "look");
 		Assert.Equal(0, Time.timeScale);
 		Assert.Equal(Offset(paused, "sky"), Offset(game.Do("wait 2", "look"), "sky"));
@@ -183,7 +171,7 @@ public class BattleTests
 	[Fact]
 	public void HomeAsksThenTakesTheKnightHome()
 	{
-		Play game = Saved(1).InBattle();
+		Play game = new Play().InTown().InBattle();
 		Assert.Contains("Message: \"Go to town?\"", game.Do("click HomeButton", "look"));
 		string town = game.Do("click Ok Button", "wait 5", "look");
 		Assert.Contains("OptionButton: button", town);
@@ -194,7 +182,7 @@ public class BattleTests
 	[Fact]
 	public void TooManyMonstersStopsTheGameAndGoesHome()
 	{
-		Play game = Saved(1, gate: 5, wave: 119).InBattle(5, "Ok Button");
+		Play game = Play.Saved(openGate: 5, currentGate: 5, wave: 119).InTown().InBattle(5, "Ok Button");
 		Assert.True(game.WaitFor(() => Time.timeScale == 0, 60));
 		Assert.Contains("Message: \"Too many monsters!! Going to town.\"", game.Look());
 		Assert.DoesNotContain("Cancel Button", game.Look());

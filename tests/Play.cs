@@ -10,11 +10,28 @@ using Xunit;
 
 public class Play
 {
-	public Play(Action savedProgress = null)
+	public Play() : this(null) { }
+
+	Play(Action savedProgress)
 	{
 		Application.persistentDataPath = Directory.CreateTempSubdirectory("knight").FullName;
 		if (savedProgress != null) savedProgress();
 		Scene.Load();
+	}
+
+	// Progress saved before the start, as the game saves it.
+	public static Play Saved(long gold = 0, int level = 1, int skill = 1, int openGate = 1, int currentGate = 0, int wave = 0, int option = 21)
+	{
+		return new Play(() =>
+		{
+			EncryptedPlayerPrefs.SetString("gold", gold.ToString());
+			EncryptedPlayerPrefs.SetInt("characterLV", level);
+			EncryptedPlayerPrefs.SetInt("skillLV", skill);
+			EncryptedPlayerPrefs.SetInt("openGate", openGate);
+			EncryptedPlayerPrefs.SetInt("currentGate", currentGate);
+			EncryptedPlayerPrefs.SetInt("waveSubCnt", wave);
+			EncryptedPlayerPrefs.SetInt("option", option);
+		});
 	}
 
 	// The player starts the game again on the same preferences.

@@ -5,11 +5,7 @@ public class StartTests
 	[Fact]
 	public void TitleThenTownWithSavedProgress()
 	{
-		Play game = new Play(() =>
-		{
-			EncryptedPlayerPrefs.SetString("gold", "1234");
-			EncryptedPlayerPrefs.SetInt("characterLV", 30);
-		});
+		Play game = Play.Saved(gold: 1234, level: 30);
 		Assert.Contains("TitleLabel: \"Touch to Start\"", game.Look());
 
 		string town = game.Do("click TitlePanel", "wait 3", "look");

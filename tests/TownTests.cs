@@ -3,18 +3,6 @@ using Xunit;
 
 public class TownTests
 {
-	static Play Saved(long gold, int level = 1, int openGate = 1, int currentGate = 0, int wave = 0)
-	{
-		return new Play(() =>
-		{
-			EncryptedPlayerPrefs.SetString("gold", gold.ToString());
-			EncryptedPlayerPrefs.SetInt("characterLV", level);
-			EncryptedPlayerPrefs.SetInt("openGate", openGate);
-			EncryptedPlayerPrefs.SetInt("currentGate", currentGate);
-			EncryptedPlayerPrefs.SetInt("waveSubCnt", wave);
-		}).InTown();
-	}
-
 	[Fact]
 	public void OptionsFlipAndComeBackAtTheNextStart()
 	{
@@ -71,7 +59,7 @@ public class TownTests
 	[Fact]
 	public void ShopUpgradesSpendTheirCost()
 	{
-		Play game = Saved(1000000, level: 25);
+		Play game = Play.Saved(gold: 1000000, level: 25).InTown();
 		string shop = game.Do("click shop", "wait 3", "look");
 		Assert.Contains("Knight Prefab(Clone) at 152,150", shop);
 		Assert.Contains("shop at 172,315 shop_o", shop);
@@ -102,17 +90,12 @@ public class TownTests
 	[Fact]
 	public void ShopDisablesWhatCannotBeBought()
 	{
-		string poor = Saved(1).Do("click shop", "wait 3", "look");
+		string poor = Play.Saved(gold: 1).InTown().Do("click shop", "wait 3", "look");
 		Assert.Contains("LVUpButton: button (disabled)", poor);
 		Assert.Contains("SkillUpButton: button (disabled)", poor);
 		Assert.Contains("TouchUpButton: button (disabled)", poor);
 
-		Play top = new Play(() =>
-		{
-			EncryptedPlayerPrefs.SetString("gold", "99999999999");
-			EncryptedPlayerPrefs.SetInt("characterLV", 99);
-			EncryptedPlayerPrefs.SetInt("skillLV", 25);
-		}).InTown();
+		Play top = Play.Saved(gold: 99999999999, level: 99, skill: 25).InTown();
 		string max = top.Do("click shop", "wait 3", "look");
 		Assert.Contains("CurLVLabel: \"MAX\"", max);
 		Assert.Contains("NextLVLabel: \"MAX\"", max);
@@ -124,7 +107,7 @@ public class TownTests
 	[Fact]
 	public void GateOpensStagesUpToTheOpenGate()
 	{
-		Play game = Saved(0, openGate: 2);
+		Play game = Play.Saved(openGate: 2).InTown();
 		string gate = game.Do("click gate", "wait 3", "look");
 		Assert.Contains("Knight Prefab(Clone) at 862,150", gate);
 		Assert.Contains("Gate_Ndummy_3", gate);
@@ -143,7 +126,7 @@ public class TownTests
 	[InlineData("Cancel Button", 1)]
 	public void SavedStageAsksToContinue(string answer, int wave)
 	{
-		Play game = Saved(0, openGate: 2, currentGate: 1, wave: 6);
+		Play game = Play.Saved(openGate: 2, currentGate: 1, wave: 6).InTown();
 		game.Do("click gate", "wait 3", "click Gate_Ndummy_1");
 		string popup = game.Do("click Gate_Ndummy_1", "look");
 		Assert.Contains("Message: \"Continue from your last save?\"", popup);
@@ -159,6 +142,6 @@ public class TownTests
 		Play game = new Play().InTown();
 		Assert.Contains("LV_V: \"3\"", game.Do("click LvUpButton", "click LvUpButton", "look"));
 		Assert.Contains("LV_V: \"1\"", game.Do("click LvDownButton", "click LvDownButton", "click LvDownButton", "look"));
-		Assert.Contains("LV_V: \"99\"", Saved(0, level: 99).Do("click LvUpButton", "look"));
+		Assert.Contains("LV_V: \"99\"", Play.Saved(level: 99).InTown().Do("click LvUpButton", "look"));
 	}
 }
