@@ -58,6 +58,7 @@ namespace UnityEngine
 		internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
 		internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
 		static readonly Dictionary<(Type, string), MethodInfo> methods = new Dictionary<(Type, string), MethodInfo>();
+		static readonly HashSet<MethodInfo> takesArgument = new HashSet<MethodInfo>();
 		internal static int frameCount;
 		internal static double time;
 
@@ -85,13 +86,14 @@ namespace UnityEngine
 			for (Type t = type; t != null && m == null; t = t.BaseType)
 				m = t.GetMethod(name, BindingFlags.DeclaredOnly | BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
 			methods[(type, name)] = m;
+			if (m != null && m.GetParameters().Length > 0) takesArgument.Add(m);
 			return m;
 		}
 
 		internal static void Send(Component c, string name, object arg = null)
 		{
 			MethodInfo m = Method(c.GetType(), name);
-			if (m != null) m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, m.GetParameters().Length == 0 ? null : new[] { arg }, null);
+			if (m != null) m.Invoke(c, BindingFlags.DoNotWrapExceptions, null, takesArgument.Contains(m) ? new[] { arg } : null, null);
 		}
 
 		internal static void Wake(MonoBehaviour b)
