@@ -109,7 +109,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         battleState = BATTLE_STATE.ENTER;
 		characterLevel = 1;
-		characterLevelStep = 1;
+		characterLevelStep = 0;
 		skillLevel = 1;
 		touchLevel = 1;
 		gold = 0;
