@@ -10,8 +10,6 @@ public class BattleTests
 		return float.Parse(Regex.Match(screen, tile + @" at \d+,\d+ offset ([\d.]+)").Groups[1].Value);
 	}
 
-	static GameObject Knight() { return Engine.Find("Knight Prefab(Clone)"); }
-
 	[Fact]
 	public void EnteringFadesToBlackAndTheKnightJumpsIn()
 	{
@@ -67,7 +65,7 @@ public class BattleTests
 		Assert.Contains("Touch_fx Prefab(Clone) at", touched);
 		Assert.Contains("\" color 0.90,0.27,0.27", touched);
 
-		SkeletonAnimation knight = Knight().GetComponentInChildren<SkeletonAnimation>();
+		SkeletonAnimation knight = Play.Knight().GetComponentInChildren<SkeletonAnimation>();
 		game.WaitFor(() => { game.Do("touch 900 500"); return GameManager.Inst.playBoostScale > 1; }, 30);
 		Assert.Contains("FeverGauge: sprite feverGauge fill 0.50 color 1.00,0.45,0.00", game.Look());
 		Assert.Equal(1.4f, knight.timeScale);
@@ -87,11 +85,11 @@ public class BattleTests
 		Play game = new Play().InTown().InBattle();
 		Assert.True(game.WaitFor(() => game.Look().Contains("Skill2Button: sprite s1_on"), 120));
 		game.Do("click Skill2Button", "wait 0.3");
-		Assert.Equal(400, Knight().GetComponent<CircleCollider2D>().radius);
+		Assert.Equal(400, Play.Knight().GetComponent<CircleCollider2D>().radius);
 		Assert.Equal(3, Handheld.vibrations);
 		Assert.DoesNotContain("s1_on", game.Look());
 		game.Do("wait 2");
-		Assert.Equal(230, Knight().GetComponent<CircleCollider2D>().radius);
+		Assert.Equal(230, Play.Knight().GetComponent<CircleCollider2D>().radius);
 
 		Assert.True(game.WaitFor(() => game.Look().Contains("Skill2Button: sprite s2_on"), 240));
 		game.WaitFor(() => game.Monsters().Any(m => m.transform.position.x > 100 && !m.IsDead()), 10);

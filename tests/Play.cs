@@ -74,6 +74,9 @@ public class Play
 		return this;
 	}
 
+	// The knight, as the game names its copy.
+	public static GameObject Knight() { return Engine.Find("Knight Prefab(Clone)"); }
+
 	// The monsters on screen, found as a tap finds them.
 	public List<Monster_Script> Monsters()
 	{

@@ -1,4 +1,3 @@
-using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -18,6 +17,6 @@ public class StartTests
 		Assert.Contains("shop at ", town);
 		Assert.Contains("gate at ", town);
 		Assert.Contains("Knight Prefab(Clone) at 512,150", town);
-		Assert.Equal("level2", Engine.Find("Knight Prefab(Clone)").GetComponentInChildren<SkeletonAnimation>().initialSkinName);
+		Assert.Equal("level2", Play.Knight().GetComponentInChildren<SkeletonAnimation>().initialSkinName);
 	}
 }
