@@ -33,13 +33,19 @@ public static class Scene
 				break;
 			case "touch":
 				string[] xy = rest.Split(' ');
-				Input.TouchScreen(Number(xy[0]), Number(xy[1]));
+				float x, y;
+				if (xy.Length < 2 || !Number(xy[0], out x) || !Number(xy[1], out y)) goto default;
+				Input.TouchScreen(new Vector2(x, y));
 				break;
 			case "key":
-				Input.PressKey(Enum.Parse<KeyCode>(rest, true));
+				KeyCode key;
+				if (!Enum.TryParse(rest, true, out key)) goto default;
+				Input.PressKey(key);
 				break;
 			case "wait":
-				for (int i = Mathf.RoundToInt(Number(rest) * 30); i > 1 && !Application.hasQuit; i--) Engine.Frame();
+				float seconds;
+				if (!Number(rest, out seconds)) goto default;
+				for (int i = Mathf.RoundToInt(seconds * 30); i > 1 && !Application.hasQuit; i--) Engine.Frame();
 				break;
 			case "look":
 				foreach (string shown in Engine.Look()) output.WriteLine(shown);
@@ -56,7 +62,7 @@ public static class Scene
 		if (!Application.hasQuit) Engine.Frame();
 	}
 
-	static float Number(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+	static bool Number(string s, out float f) { return float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f); }
 
 	static void Main()
 	{

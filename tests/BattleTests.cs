@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using System.Text.RegularExpressions;
 using UnityEngine;
@@ -8,6 +9,20 @@ public class BattleTests
 	static float Offset(string screen, string tile)
 	{
 		return float.Parse(Regex.Match(screen, tile + @" at \d+,\d+ offset ([\d.]+)").Groups[1].Value);
+	}
+
+	// Unhurt monsters out of the knight's reach, each with the screen point where a tap finds it.
+	static Dictionary<Monster_Script, Vector2> Targets(Play game)
+	{
+		Dictionary<Monster_Script, Vector2> found = new Dictionary<Monster_Script, Vector2>();
+		foreach (Monster_Script m in game.Monsters())
+		{
+			Vector2 p = Camera.main.WorldToScreenPoint(m.transform.position);
+			Ray ray = Camera.main.ScreenPointToRay(p);
+			Collider2D hit = Physics2D.Raycast(ray.origin, ray.direction).collider;
+			if (m.transform.position.x > 0 && m.GetHPRate() == 1 && hit.GetComponent<Monster_Script>() == m) found[m] = p;
+		}
+		return found;
 	}
 
 	[Fact]
@@ -52,6 +67,9 @@ public class BattleTests
 
 		game.Do("wait 20");
 		Assert.All(game.Monsters(), m => Assert.True(m.transform.position.x >= -150));
+
+		Play.Saved(gold: 9999999999998).InTown().InBattle().WaitFor(() => GameManager.Inst.gold != 9999999999998, 30);
+		Assert.Equal(9999999999999, GameManager.Inst.gold);
 	}
 
 	[Fact]
@@ -64,6 +82,11 @@ public class BattleTests
 		string touched = game.Do("touch " + p.x + " " + p.y, "wait 0.1", "look");
 		Assert.Contains("Touch_fx Prefab(Clone) at", touched);
 		Assert.Contains("\" color 0.90,0.27,0.27", touched);
+		Assert.True(game.WaitFor(() => Targets(game).Count > 1, 20));
+		Dictionary<Monster_Script, Vector2> two = Targets(game).Take(2).ToDictionary(t => t.Key, t => t.Value);
+		Input.TouchScreen(two.Values.ToArray());
+		game.Do("wait 0.1");
+		Assert.All(two.Keys, m => Assert.True(m.GetHPRate() < 1));
 
 		SkeletonAnimation knight = Play.Knight().GetComponentInChildren<SkeletonAnimation>();
 		game.WaitFor(() => { game.Do("touch 900 500"); return GameManager.Inst.playBoostScale > 1; }, 30);
@@ -76,6 +99,7 @@ public class BattleTests
 		string later = game.Do("wait 0.5", "look");
 		Assert.Contains("wind at", later);
 		Assert.InRange((Offset(later, "sky") - Offset(boosted, "sky") + 1) % 1, 0.13f, 0.17f);
+		Assert.True(game.WaitFor(() => Regex.Matches(game.Do("touch 900 500", "look"), "wind at").Count > 5, 5));
 		Assert.Equal(1f, game.WaitFor(() => GameManager.Inst.playBoostScale == 1, 30) ? knight.timeScale : 0);
 	}
 
@@ -95,6 +119,8 @@ public class BattleTests
 		game.WaitFor(() => game.Monsters().Any(m => m.transform.position.x > 100 && !m.IsDead()), 10);
 		Monster_Script[] outOfReach = game.Monsters().Where(m => m.transform.position.x > 100 && !m.IsDead()).ToArray();
 		Assert.NotEmpty(outOfReach);
+		GameManager.Inst.SetSkillDamage(1500);
+		Assert.All(outOfReach, m => Assert.Equal(1, m.GetHPRate()));
 		Assert.Contains("Gauge: sprite skillGauge fill 0.00", game.Do("click Skill2Button", "look"));
 		game.Do("wait 0.7");
 		Assert.All(outOfReach, m => Assert.True(m.GetHPRate() < 1));

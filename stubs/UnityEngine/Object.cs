@@ -145,6 +145,8 @@ namespace UnityEngine
 			return StartCoroutine((IEnumerator)Engine.Method(GetType(), methodName).Invoke(this, null));
 		}
 
+		public void StopCoroutine(Coroutine routine) { routine.done = true; }
+
 		public void StopAllCoroutines()
 		{
 			foreach (Coroutine co in Engine.coroutines)

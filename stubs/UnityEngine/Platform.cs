@@ -17,7 +17,7 @@ namespace UnityEngine
 	public struct Touch
 	{
 		public TouchPhase phase;
-		public Vector2 deltaPosition;
+		public Vector2 position, deltaPosition;
 	}
 
 	// Device state the host sets for one frame.
@@ -31,10 +31,11 @@ namespace UnityEngine
 
 		public static void PressKey(KeyCode key) { keys.Add(key); }
 
-		public static void TouchScreen(float x, float y)
+		// Fingers touch the screen at those pixels; the mouse position is the first finger's.
+		public static void TouchScreen(params Vector2[] fingers)
 		{
-			mousePosition = new Vector3(x, y, 0);
-			touches = new[] { new Touch { phase = TouchPhase.Began } };
+			mousePosition = fingers[0];
+			touches = System.Array.ConvertAll(fingers, f => new Touch { phase = TouchPhase.Began, position = f });
 		}
 
 		internal static void Clear()

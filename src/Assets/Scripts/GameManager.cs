@@ -331,7 +331,7 @@ public class GameManager : MonoSingleton<GameManager>
 					if(Input.touches[i].deltaPosition.magnitude > 5)
 					{
 						// 레이캐스팅과 몬스터 스크립트 가져오기
-						Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+						Ray ray = Camera.main.ScreenPointToRay(Input.touches[i].position);
 						RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
 
 						if(hit.collider != null)
@@ -356,7 +356,7 @@ public class GameManager : MonoSingleton<GameManager>
 				if(UICamera.isOverUI == false)
 				{
 					// 레이캐스팅과 몬스터 스크립트 가져오기
-					Ray ray = Camera.main.ScreenPointToRay(Input.mousePosition);
+					Ray ray = Camera.main.ScreenPointToRay(Input.touches[i].position);
 					RaycastHit2D hit = Physics2D.Raycast(ray.origin, ray.direction);
 
 					if(hit.collider != null)
@@ -500,10 +500,10 @@ public class GameManager : MonoSingleton<GameManager>
 		mAliveCnt--;
 		UIManager.Inst.uiSkill_Script.SetSkillGauge(curSkillGauge, maxSkillGauge);
 
-		if(gold + dropGold == maxGold)
+		if(gold + dropGold >= maxGold)
 		{
 			dropGold = maxGold - gold;
-			gold = 878787878787;
+			gold = maxGold;
 		}
 		else
 		{
@@ -644,7 +644,7 @@ public class GameManager : MonoSingleton<GameManager>
 		{
 			if(monster.gameObject.activeSelf && monster.IsDead() == false)
 			{
-				if(Mathf.Abs(monster.transform.position.x - xPos) > 70f)
+				if(Mathf.Abs(monster.transform.position.x - xPos) <= 70f)
 				{
 					float skillDamage = Random.Range(characterMinAttack, characterMaxAttack) * skillAtt.skill2Pow;
 

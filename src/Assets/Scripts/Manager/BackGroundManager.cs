@@ -118,7 +118,7 @@ public class BackGroundManager : MonoSingleton<BackGroundManager>
 			GameObject obj = new GameObject("wind");
 
 			obj.transform.localScale = new Vector3(100,100,1);
-			obj.transform.parent = townBgTop.transform;
+			obj.transform.parent = bgTop.transform;
 
 			Wind_Script windScript = obj.AddComponent<Wind_Script>();
 			windScript.SetSprite(treeSprites[3]);

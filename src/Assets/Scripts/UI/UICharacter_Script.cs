@@ -86,6 +86,8 @@ public class UICharacter_Script : MonoBehaviour {
 	}
 
 	void Shake(){
+		feverBaseTr.localPosition = basePos;
+
 		if(feverGauge.fillAmount < 0.5f)
 			return;
 

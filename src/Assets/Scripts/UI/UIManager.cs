@@ -52,6 +52,7 @@ public class UIManager : MonoSingleton<UIManager>
 	}
 	private UIPanel black;
 	private UIPanel title;
+	private Coroutine fade;
 
 	void Awake()
 	{
@@ -149,14 +150,16 @@ public class UIManager : MonoSingleton<UIManager>
 	
 	public void ChangeToBlack()
 	{
-		StopAllCoroutines();
-		StartCoroutine( ToBlack() );
+		if( fade != null )
+			StopCoroutine( fade );
+		fade = StartCoroutine( ToBlack() );
 	}
 	
 	public void ChangeToClear()
 	{
-		StopAllCoroutines();
-		StartCoroutine( ToClear() );
+		if( fade != null )
+			StopCoroutine( fade );
+		fade = StartCoroutine( ToClear() );
 	}
 	
 	public float GetBlackAlpha()
