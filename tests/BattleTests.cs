@@ -18,9 +18,7 @@ public class BattleTests
 		foreach (Monster_Script m in game.Monsters())
 		{
 			Vector2 p = Camera.main.WorldToScreenPoint(m.transform.position);
-			Ray ray = Camera.main.ScreenPointToRay(p);
-			Collider2D hit = Physics2D.Raycast(ray.origin, ray.direction).collider;
-			if (m.transform.position.x > 0 && m.GetHPRate() == 1 && hit.GetComponent<Monster_Script>() == m) found[m] = p;
+			if (m.transform.position.x > 0 && m.GetHPRate() == 1 && Play.TappedAt(p) == m) found[m] = p;
 		}
 		return found;
 	}

@@ -77,15 +77,21 @@ public class Play
 	// The knight, as the game names its copy.
 	public static GameObject Knight() { return Engine.Find("Knight Prefab(Clone)"); }
 
+	// The monster that a tap at that screen point finds, or null.
+	public static Monster_Script TappedAt(Vector3 point)
+	{
+		Ray ray = Camera.main.ScreenPointToRay(point);
+		Collider2D hit = Physics2D.Raycast(ray.origin, ray.direction).collider;
+		return hit != null ? hit.GetComponent<Monster_Script>() : null;
+	}
+
 	// The monsters on screen, found as a tap finds them.
 	public List<Monster_Script> Monsters()
 	{
 		List<Monster_Script> found = new List<Monster_Script>();
 		foreach (Match m in Regex.Matches(Look(), @"^(Slime|Skeleton|Orc|Werwolf|Dragon) Prefab\(Clone\) at (\d+),(\d+)", RegexOptions.Multiline))
 		{
-			Ray ray = Camera.main.ScreenPointToRay(new Vector3(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value), 0));
-			Collider2D hit = Physics2D.Raycast(ray.origin, ray.direction).collider;
-			Monster_Script monster = hit != null ? hit.GetComponent<Monster_Script>() : null;
+			Monster_Script monster = TappedAt(new Vector3(int.Parse(m.Groups[2].Value), int.Parse(m.Groups[3].Value), 0));
 			if (monster != null && !found.Contains(monster)) found.Add(monster);
 		}
 		return found;
