@@ -78,9 +78,9 @@ public class UICharacter_Script : MonoBehaviour {
 	}
 
 	public void SetCharacterLevel(int level){
-		int str_level = Mathf.FloorToInt((level-1)/24.5f);
-		if(str_level < 5){
-			characterFace.spriteName = "head"+(str_level+1).ToString();
+		int levelStep = Mathf.FloorToInt((level-1)/24.5f);
+		if(levelStep < 5){
+			characterFace.spriteName = "head"+(levelStep+1).ToString();
 		}
 		characterLevel.text = level.ToString();
 	}
@@ -95,10 +95,10 @@ public class UICharacter_Script : MonoBehaviour {
 			return;
 
 		Vector3 pos = basePos;
-		float num = (feverGauge.fillAmount>0.75f) ? 3f : 1f;
+		float shakeRange = (feverGauge.fillAmount>0.75f) ? 3f : 1f;
 
-		pos.x += Random.Range(-num,num);
-		pos.y += Random.Range(-num,num);
+		pos.x += Random.Range(-shakeRange,shakeRange);
+		pos.y += Random.Range(-shakeRange,shakeRange);
 
 		feverBaseTr.localPosition = pos;
 	}

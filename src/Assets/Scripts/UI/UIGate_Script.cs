@@ -12,21 +12,21 @@ public class UIGate_Script : MonoBehaviour {
 		
 		stepObjects = new GameObject[stepMax];
 		
-		GameObject tmpObj = null;
-		string[] tmpStr = null;
+		GameObject child = null;
+		string[] nameParts = null;
 
 		for(int i = 0; i < transform.childCount; ++i )
 		{
-			tmpObj = transform.GetChild(i).gameObject;
-			if(tmpObj.name.Contains("Base"))
+			child = transform.GetChild(i).gameObject;
+			if(child.name.Contains("Base"))
 				continue;
 
-			tmpStr = tmpObj.name.Split('_');	// 이름_Ndummy_번호
+			nameParts = child.name.Split('_');	// 이름_Ndummy_번호
 
-			int step =  System.Convert.ToInt32(tmpStr[2]);
+			int step =  System.Convert.ToInt32(nameParts[2]);
 			if(step <= stepMax){
-				stepObjects[step-1] = tmpObj;
-				UIEventListener.Get(tmpObj).onClick = GateSubButtonOnClick;
+				stepObjects[step-1] = child;
+				UIEventListener.Get(child).onClick = GateSubButtonOnClick;
 			}
 		}
 	}
@@ -41,15 +41,15 @@ public class UIGate_Script : MonoBehaviour {
 	void OnEnable(){
 		selectedStep = 0;
 
-		GameObject tmpObj = null;
+		GameObject stepObject = null;
 		for(int i = 0; i < stepObjects.Length; ++i){
-			tmpObj = stepObjects[i];
-			tmpObj.transform.GetChild(1).gameObject.SetActive(false);
+			stepObject = stepObjects[i];
+			stepObject.transform.GetChild(1).gameObject.SetActive(false);
 			if(i > GameManager.Inst.openGameStep - 1){
-				tmpObj.transform.GetChild(0).gameObject.SetActive(true);
+				stepObject.transform.GetChild(0).gameObject.SetActive(true);
 			}
 			else{
-				tmpObj.transform.GetChild(0).gameObject.SetActive(false);
+				stepObject.transform.GetChild(0).gameObject.SetActive(false);
 			}
 		}
 	}
@@ -63,9 +63,9 @@ public class UIGate_Script : MonoBehaviour {
 	public void GateSubButtonOnClick(GameObject obj){			
 		GameManager.Inst.PlayUIClickSound();
 
-		string[] tmpStr = obj.name.Split('_');	// 이름_Ndummy_번호
+		string[] nameParts = obj.name.Split('_');	// 이름_Ndummy_번호
 		
-		int step =  System.Convert.ToInt32(tmpStr[2]);
+		int step =  System.Convert.ToInt32(nameParts[2]);
 
 		if( step > stepMax )
 			return;

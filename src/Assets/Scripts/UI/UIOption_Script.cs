@@ -20,26 +20,26 @@ public class UIOption_Script : MonoBehaviour
 
         NGUITools.AdjustDepth(gameObject, 10);
 
-        UILabel[] dd = transform.GetComponentsInChildren<UILabel>();
-        for (int i = 0; i < dd.Length; i++)
+        UILabel[] labels = transform.GetComponentsInChildren<UILabel>();
+        for (int i = 0; i < labels.Length; i++)
         {
-            if (dd[i].name.Contains("BGM_Label"))
-                bgmButtonLabel = dd[i];
-            else if (dd[i].name.Contains("Sound_Label"))
-                effectSoundButtonLabel = dd[i];
-            else if (dd[i].name.Contains("Vibration_Label"))
-                vibrationButtonLabel = dd[i];
+            if (labels[i].name.Contains("BGM_Label"))
+                bgmButtonLabel = labels[i];
+            else if (labels[i].name.Contains("Sound_Label"))
+                effectSoundButtonLabel = labels[i];
+            else if (labels[i].name.Contains("Vibration_Label"))
+                vibrationButtonLabel = labels[i];
         }
 
-        UIButton[] bb = transform.GetComponentsInChildren<UIButton>();
-        for (int i = 0; i < bb.Length; i++)
+        UIButton[] buttons = transform.GetComponentsInChildren<UIButton>();
+        for (int i = 0; i < buttons.Length; i++)
         {
-            if (bb[i].name.Contains("UI_BGMButton"))
-                bgmButton = bb[i];
-            else if (bb[i].name.Contains("UI_SoundButton"))
-                effectSoundButton = bb[i];
-            else if (bb[i].name.Contains("UI_VibrationButton"))
-                vibrationButton = bb[i];
+            if (buttons[i].name.Contains("UI_BGMButton"))
+                bgmButton = buttons[i];
+            else if (buttons[i].name.Contains("UI_SoundButton"))
+                effectSoundButton = buttons[i];
+            else if (buttons[i].name.Contains("UI_VibrationButton"))
+                vibrationButton = buttons[i];
         }
 
 

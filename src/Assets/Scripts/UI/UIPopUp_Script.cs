@@ -22,18 +22,18 @@ public class UIPopUp_Script : MonoBehaviour
         NGUITools.AdjustDepth(gameObject, 16);
 
         popUpLabel = transform.GetChild(1).GetComponent<UILabel>();
-        UIButton[] dd = transform.GetComponentsInChildren<UIButton>();
+        UIButton[] buttons = transform.GetComponentsInChildren<UIButton>();
 
-        for (int i = 0; i < dd.Length; i++)
+        for (int i = 0; i < buttons.Length; i++)
         {
-            if (dd[i].name.Contains("Ok Button"))
+            if (buttons[i].name.Contains("Ok Button"))
             {
-                okButton = dd[i];
+                okButton = buttons[i];
                 okLabel = okButton.GetComponentInChildren<UILabel>();
             }
-            else if (dd[i].name.Contains("Cancel Button"))
+            else if (buttons[i].name.Contains("Cancel Button"))
             {
-                cancelButton = dd[i];
+                cancelButton = buttons[i];
                 cancelLabel = cancelButton.GetComponentInChildren<UILabel>();
             }
         }

@@ -15,8 +15,8 @@ public class UIShop_Script : MonoBehaviour
     UILabel nextLevel;
     UIButton[] upgradeButtons;
     UILabel[] upgradeCoins;
-    UISprite skillLevel;
-    UISprite touchLevel;
+    UISprite skillLevelGauge;
+    UISprite touchLevelGauge;
 
     public static UIShop_Script current;
 
@@ -32,41 +32,41 @@ public class UIShop_Script : MonoBehaviour
         upgradeCoins = new UILabel[(int)UPGRADE_TYPE.MAX];
 
 
-        UILabel[] dd = transform.GetComponentsInChildren<UILabel>();
-        for (int i = 0; i < dd.Length; i++)
+        UILabel[] labels = transform.GetComponentsInChildren<UILabel>();
+        for (int i = 0; i < labels.Length; i++)
         {
-            if (dd[i].name.Contains("CurLVLabel"))
-                curLevel = dd[i];
-            else if (dd[i].name.Contains("NextLVLabel"))
-                nextLevel = dd[i];
-            else if (dd[i].name.Contains("LVUpGoldCnt"))
-                upgradeCoins[0] = dd[i];
-            else if (dd[i].name.Contains("SkillUpGoldCnt"))
-                upgradeCoins[1] = dd[i];
-            else if (dd[i].name.Contains("TouchUpGoldCnt"))
-                upgradeCoins[2] = dd[i];
+            if (labels[i].name.Contains("CurLVLabel"))
+                curLevel = labels[i];
+            else if (labels[i].name.Contains("NextLVLabel"))
+                nextLevel = labels[i];
+            else if (labels[i].name.Contains("LVUpGoldCnt"))
+                upgradeCoins[0] = labels[i];
+            else if (labels[i].name.Contains("SkillUpGoldCnt"))
+                upgradeCoins[1] = labels[i];
+            else if (labels[i].name.Contains("TouchUpGoldCnt"))
+                upgradeCoins[2] = labels[i];
         }
 
 
 
-        UISprite[] sgs = transform.GetComponentsInChildren<UISprite>();
-        for (int i = 0; i < sgs.Length; i++)
+        UISprite[] sprites = transform.GetComponentsInChildren<UISprite>();
+        for (int i = 0; i < sprites.Length; i++)
         {
-            if (sgs[i].name.Contains("SkillUpgrade"))
-                skillLevel = sgs[i];
-            else if (sgs[i].name.Contains("TouchUpgrade"))
-                touchLevel = sgs[i];
+            if (sprites[i].name.Contains("SkillUpgrade"))
+                skillLevelGauge = sprites[i];
+            else if (sprites[i].name.Contains("TouchUpgrade"))
+                touchLevelGauge = sprites[i];
         }
 
-        UIButton[] bb = transform.GetComponentsInChildren<UIButton>();
-        for (int i = 0; i < bb.Length; i++)
+        UIButton[] buttons = transform.GetComponentsInChildren<UIButton>();
+        for (int i = 0; i < buttons.Length; i++)
         {
-            if (bb[i].name.Contains("LVUpButton"))
-                upgradeButtons[0] = bb[i];
-            else if (bb[i].name.Contains("SkillUpButton"))
-                upgradeButtons[1] = bb[i];
-            else if (bb[i].name.Contains("TouchUpButton"))
-                upgradeButtons[2] = bb[i];
+            if (buttons[i].name.Contains("LVUpButton"))
+                upgradeButtons[0] = buttons[i];
+            else if (buttons[i].name.Contains("SkillUpButton"))
+                upgradeButtons[1] = buttons[i];
+            else if (buttons[i].name.Contains("TouchUpButton"))
+                upgradeButtons[2] = buttons[i];
         }
     }
 
@@ -120,7 +120,7 @@ public class UIShop_Script : MonoBehaviour
             upgradeButtons[0].isEnabled = false;
         upgradeCoins[0].text = cost.ToString();
 
-        skillLevel.fillAmount = skillLVGauge(GameManager.Inst.skillLevel);
+        skillLevelGauge.fillAmount = skillLVGauge(GameManager.Inst.skillLevel);
 
         if (GameManager.Inst.skillLevel == 25)
         {
@@ -135,7 +135,7 @@ public class UIShop_Script : MonoBehaviour
             upgradeButtons[1].isEnabled = false;
         upgradeCoins[1].text = cost.ToString();
 
-        touchLevel.fillAmount = skillLVGauge(GameManager.Inst.touchLevel);
+        touchLevelGauge.fillAmount = skillLVGauge(GameManager.Inst.touchLevel);
 
 
         if (GameManager.Inst.touchLevel == 25)

@@ -50,20 +50,20 @@ public class UISkill_Script : MonoBehaviour
 
     public void SetSkillGauge(float curValue, float maxValue)
     {
-        float num;
+        float rate;
         if (curValue > maxValue)
-            num = 1;
+            rate = 1;
         else
-            num = curValue / maxValue;
+            rate = curValue / maxValue;
 
-        skillGauge.fillAmount = num;
+        skillGauge.fillAmount = rate;
 
-        if (num < 0.5f)
+        if (rate < 0.5f)
         {
             skillButton.isEnabled = false;
             skillButton.normalSprite = "s1_off";
         }
-        else if (num == 1)
+        else if (rate == 1)
         {
             skillButton.isEnabled = true;
             skillButton.normalSprite = "s2_on";

@@ -13,13 +13,13 @@ public class UITitle_Script : MonoBehaviour
     {
 
 
-        UI2DSprite[] ss = transform.GetComponentsInChildren<UI2DSprite>();
+        UI2DSprite[] sprites = transform.GetComponentsInChildren<UI2DSprite>();
 
-        for (int i = 0; i < ss.Length; i++)
+        for (int i = 0; i < sprites.Length; i++)
         {
-            if (ss[i].name.Contains("Title2"))
+            if (sprites[i].name.Contains("Title2"))
             {
-                titleNameSprite = ss[i];
+                titleNameSprite = sprites[i];
             }
         }
 
@@ -35,10 +35,10 @@ public class UITitle_Script : MonoBehaviour
 
     }
 
-    bool isisis = true;
+    bool isClickable = true;
     void OnClick()
     {
-        if (isisis == false)
+        if (isClickable == false)
             return;
         GameManager.Inst.PlayUIClickSound();
         StartCoroutine(TitleDisable());
@@ -116,7 +116,7 @@ public class UITitle_Script : MonoBehaviour
  
     IEnumerator TitleDisable()
     {
-        isisis = false;
+        isClickable = false;
         yield return StartCoroutine(UIManager.Inst.ToBlack());
         StopAllCoroutines();
         UIManager.Inst.ChangeToClear();
