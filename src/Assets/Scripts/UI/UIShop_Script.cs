@@ -40,11 +40,11 @@ public class UIShop_Script : MonoBehaviour
             else if (labels[i].name.Contains("NextLVLabel"))
                 nextLevel = labels[i];
             else if (labels[i].name.Contains("LVUpGoldCnt"))
-                upgradeCoins[0] = labels[i];
+                upgradeCoins[(int)UPGRADE_TYPE.UPGRADE_LEVEL] = labels[i];
             else if (labels[i].name.Contains("SkillUpGoldCnt"))
-                upgradeCoins[1] = labels[i];
+                upgradeCoins[(int)UPGRADE_TYPE.UPGRADE_SKILL] = labels[i];
             else if (labels[i].name.Contains("TouchUpGoldCnt"))
-                upgradeCoins[2] = labels[i];
+                upgradeCoins[(int)UPGRADE_TYPE.UPGRADE_TOUCH] = labels[i];
         }
 
 
@@ -62,11 +62,11 @@ public class UIShop_Script : MonoBehaviour
         for (int i = 0; i < buttons.Length; i++)
         {
             if (buttons[i].name.Contains("LVUpButton"))
-                upgradeButtons[0] = buttons[i];
+                upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_LEVEL] = buttons[i];
             else if (buttons[i].name.Contains("SkillUpButton"))
-                upgradeButtons[1] = buttons[i];
+                upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_SKILL] = buttons[i];
             else if (buttons[i].name.Contains("TouchUpButton"))
-                upgradeButtons[2] = buttons[i];
+                upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_TOUCH] = buttons[i];
         }
     }
 
@@ -100,12 +100,12 @@ public class UIShop_Script : MonoBehaviour
         if (99 == lv)
         {
             curLevel.text = "MAX";
-            upgradeButtons[0].isEnabled = false;
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_LEVEL].isEnabled = false;
         }
         else
         {
             curLevel.text = "LEVEL " + lv.ToString();
-            upgradeButtons[0].isEnabled = true;
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_LEVEL].isEnabled = true;
         }
         if (lv > 98)
         {
@@ -117,40 +117,40 @@ public class UIShop_Script : MonoBehaviour
         }
         cost = GameManager.Inst.GetLevelUpCost();
         if (GameManager.Inst.gold < cost)
-            upgradeButtons[0].isEnabled = false;
-        upgradeCoins[0].text = cost.ToString();
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_LEVEL].isEnabled = false;
+        upgradeCoins[(int)UPGRADE_TYPE.UPGRADE_LEVEL].text = cost.ToString();
 
         skillLevelGauge.fillAmount = skillLVGauge(GameManager.Inst.skillLevel);
 
         if (GameManager.Inst.skillLevel == 25)
         {
-            upgradeButtons[1].isEnabled = false;
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_SKILL].isEnabled = false;
         }
         else
         {
-            upgradeButtons[1].isEnabled = true;
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_SKILL].isEnabled = true;
         }
         cost = GameManager.Inst.GetSkillUpCost();
         if (GameManager.Inst.gold < cost)
-            upgradeButtons[1].isEnabled = false;
-        upgradeCoins[1].text = cost.ToString();
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_SKILL].isEnabled = false;
+        upgradeCoins[(int)UPGRADE_TYPE.UPGRADE_SKILL].text = cost.ToString();
 
         touchLevelGauge.fillAmount = skillLVGauge(GameManager.Inst.touchLevel);
 
 
         if (GameManager.Inst.touchLevel == 25)
         {
-            upgradeButtons[2].isEnabled = false;
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_TOUCH].isEnabled = false;
         }
         else
         {
-            upgradeButtons[2].isEnabled = true;
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_TOUCH].isEnabled = true;
         }
 
         cost = GameManager.Inst.GetTouchUpCost();
         if (GameManager.Inst.gold < cost)
-            upgradeButtons[2].isEnabled = false;
-        upgradeCoins[2].text = cost.ToString();
+            upgradeButtons[(int)UPGRADE_TYPE.UPGRADE_TOUCH].isEnabled = false;
+        upgradeCoins[(int)UPGRADE_TYPE.UPGRADE_TOUCH].text = cost.ToString();
 
     }
 
