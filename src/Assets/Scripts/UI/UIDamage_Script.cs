@@ -8,8 +8,7 @@ public class UIDamage_Script : MonoBehaviour {
 
 	public static UIDamage_Script Create()
 	{
-		UIDamage_Script obj = MonoSingleton<UIManager>.Inst.Create<UIDamage_Script>("Prefab/UI/UI MonsterDamage Prefab", MonoSingleton<UIManager>.Inst.targetRoot);
-		return obj;
+		return UIManager.Inst.Create<UIDamage_Script>("Prefab/UI/UI MonsterDamage Prefab", UIManager.Inst.targetRoot);
 	}
 
 	void Awake(){

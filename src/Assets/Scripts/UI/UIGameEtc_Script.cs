@@ -126,7 +126,7 @@ public class UIGameEtc_Script : MonoBehaviour {
 	}
 
 	IEnumerator GoldCntChange(){
-		long diff = MonoSingleton<GameManager>.Inst.gold-curGold;
+		long diff = GameManager.Inst.gold-curGold;
 
 		if(diff > 0){
 			long counter = 0;
@@ -148,8 +148,8 @@ public class UIGameEtc_Script : MonoBehaviour {
 	}
 
 	public void GoldChange(){
-		curGold = MonoSingleton<GameManager>.Inst.gold;
-		goldCnt.text = MonoSingleton<GameManager>.Inst.gold.ToString();
+		curGold = GameManager.Inst.gold;
+		goldCnt.text = GameManager.Inst.gold.ToString();
 	}
 	
 	public void SetMapGageDragon(int waveCnt)

@@ -13,8 +13,7 @@ public class UIGoldDrop_Script : MonoBehaviour {
 	
 	public static UIGoldDrop_Script Create()
 	{
-		UIGoldDrop_Script obj = MonoSingleton<UIManager>.Inst.Create<UIGoldDrop_Script>("Prefab/UI/UI GoldDrop Prefab", MonoSingleton<UIManager>.Inst.uiTopRoot);
-		return obj;
+		return UIManager.Inst.Create<UIGoldDrop_Script>("Prefab/UI/UI GoldDrop Prefab", UIManager.Inst.uiTopRoot);
 	}
 	
 	void Awake(){

@@ -80,16 +80,16 @@ public class UIManager : MonoSingleton<UIManager>
 					title = panels[i];
 					
 					float aspect = 1024f/600f;
-					float curAspect = (float)Screen.width/(float)Screen.height;
+					float curAspect = (float)Screen.width/Screen.height;
 					
 					if( curAspect > aspect )
 					{
-						float scale = (float)Screen.width/((float)1024/(float)600*(float)Screen.height);
+						float scale = Screen.width/(aspect*Screen.height);
 						title.transform.localScale = new Vector3(scale, 1 , 1);
 					}
 					else if ( curAspect < aspect )
 					{
-						float scale = (float)Screen.height/((float)600/(float)1024*(float)Screen.width);
+						float scale = Screen.height/(600f/1024f*Screen.width);
 						title.transform.localScale = new Vector3(1, scale , 1);
 					}
 				}
@@ -187,7 +187,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiCharacter_Script = Create<UICharacter_Script>("Prefab/UI/UI Character Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiCharacter_Script = Create<UICharacter_Script>("Prefab/UI/UI Character Prefab");
 		}
 			
@@ -195,7 +195,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiSkill_Script = Create<UISkill_Script>("Prefab/UI/UI Skill Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiSkill_Script = Create<UISkill_Script>("Prefab/UI/UI Skill Prefab");
 		}
 			
@@ -203,7 +203,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiGameEtc_Script = Create<UIGameEtc_Script>("Prefab/UI/UI Game Etc Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiGameEtc_Script = Create<UIGameEtc_Script>("Prefab/UI/UI Game Etc Prefab");
 		}
 			
@@ -211,7 +211,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiShop_Script = Create<UIShop_Script>("Prefab/UI/UI Shop Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiShop_Script = Create<UIShop_Script>("Prefab/UI/UI Shop Prefab");
 		}
 			
@@ -219,7 +219,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiOption_Script = Create<UIOption_Script>("Prefab/UI/UI Option Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiOption_Script = Create<UIOption_Script>("Prefab/UI/UI Option Prefab");
 		}
 			
@@ -227,7 +227,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiGate_Script = Create<UIGate_Script>("Prefab/UI/UI Gate Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiGate_Script = Create<UIGate_Script>("Prefab/UI/UI Gate Prefab");
 		}
 			
@@ -235,7 +235,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiPopUp_Script = Create<UIPopUp_Script>("Prefab/UI/UI PopUp Prefab");
 		}
 		else{
-			MonoSingleton<UIManager>.Inst.ResetDynamicRoot();
+			UIManager.Inst.ResetDynamicRoot();
 			uiPopUp_Script = Create<UIPopUp_Script>("Prefab/UI/UI PopUp Prefab");
 		}
 	}

@@ -13,7 +13,7 @@ public class UIMonsterHP_Script : MonoBehaviour {
 
 	public static UIMonsterHP_Script Create(GameObject obj)
 	{
-		UIMonsterHP_Script uiMH = MonoSingleton<UIManager>.Inst.Create<UIMonsterHP_Script>("prefab/UI/UI MonsterHP", MonoSingleton<UIManager>.Inst.targetRoot);
+		UIMonsterHP_Script uiMH = UIManager.Inst.Create<UIMonsterHP_Script>("prefab/UI/UI MonsterHP", UIManager.Inst.targetRoot);
 		if( uiMH )
 		{
 			uiMH.SetObject(obj);
