@@ -46,9 +46,9 @@ public class Knight_Script : CharacterBase_Script {
 		attackCollider = transform.GetComponent<CircleCollider2D>();
 
 		skillFXObjects = new GameObject[sword_Fx_sprites.Length];
-		Object temp = Resources.Load("Prefab/Etc/Skill Prefab");
+		Object skillPrefab = Resources.Load("Prefab/Etc/Skill Prefab");
 		for ( int i = 0; i < sword_Fx_sprites.Length; i++ ) {
-			GameObject skillObj = Instantiate(temp) as GameObject;
+			GameObject skillObj = Instantiate(skillPrefab) as GameObject;
 			skillObj.SetActive(false);
 			skillFXObjects[i] = skillObj;
 		}
@@ -211,19 +211,19 @@ public class Knight_Script : CharacterBase_Script {
 	{
 		// 스킬 사운드 출력
 		float posX = -300; 
-		float eTime = 100f;
+		float nextStep = 100f;
 		
 		skillAudioSource.PlayOneShot( skill2AudioClip );
 		
 		for ( int i = 0; i < 7; i++ ) {
-			float xPos = Random.Range(eTime - 20f, eTime + 20f);
+			float step = Random.Range(nextStep - 20f, nextStep + 20f);
 			float yPos = Random.Range(40f, 240f);
 			
 			skillFXObjects[i].SetActive(true);
-			skillFXObjects[i].transform.localPosition =  new Vector3( posX + xPos , yPos, (yPos-140)/100);
+			skillFXObjects[i].transform.localPosition =  new Vector3( posX + step , yPos, (yPos-140)/100);
 			
-			posX += xPos;
-			eTime = 100f + ( 100f - xPos);
+			posX += step;
+			nextStep = 100f + ( 100f - step);
 		}
 	}
 	

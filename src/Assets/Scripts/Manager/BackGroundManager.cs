@@ -146,8 +146,7 @@ public class BackGroundManager : MonoSingleton<BackGroundManager>
 		mesh.triangles = new[] { 0, 1, 2, 2, 1, 3 };
 		mesh.RecalculateNormals();
 		filter.mesh = mesh;
-		Object texture = Resources.Load(textureName);
-		renderer.material.mainTexture = (Texture)texture;
+		renderer.material.mainTexture = (Texture)Resources.Load(textureName);
 		renderer.material.shader = Shader.Find(shaderName);
 
 		return background;
@@ -228,21 +227,21 @@ public class BackGroundManager : MonoSingleton<BackGroundManager>
 
 
 		// town cloud gen
-		GameObject clouds = null;
-		Cloud_Script cTemp = null	;
+		GameObject cloud = null;
+		Cloud_Script cloudScript = null;
 
-		Vector3 temPos;
+		Vector3 cloudPos;
 		float[] basePosX = {1800.0f,2200.0f};
 		for ( int i = 0; i < 2; i++ ) {
-			clouds = new GameObject ( "cloud" );
-			clouds.transform.parent = townBgTop.transform;
-			cTemp = clouds.AddComponent<Cloud_Script>();
-			cTemp.SetSprite(cloudSprites[i]);
-			cTemp.ResetData();
-			temPos = clouds.transform.position;
-			temPos.x = basePosX[i];
-			cTemp.SetDPos(temPos);
-			eachClouds.Add(cTemp);
+			cloud = new GameObject ( "cloud" );
+			cloud.transform.parent = townBgTop.transform;
+			cloudScript = cloud.AddComponent<Cloud_Script>();
+			cloudScript.SetSprite(cloudSprites[i]);
+			cloudScript.ResetData();
+			cloudPos = cloud.transform.position;
+			cloudPos.x = basePosX[i];
+			cloudScript.SetDPos(cloudPos);
+			eachClouds.Add(cloudScript);
 		}
 	}
 	
@@ -285,35 +284,35 @@ public class BackGroundManager : MonoSingleton<BackGroundManager>
 		// tree gen
 		treeSprites = Resources.LoadAll<Sprite>("BG/tree");
 
-		GameObject trees = null;
-		Tree_Script tTemp = null	;
+		GameObject tree = null;
+		Tree_Script treeScript = null;
 
-		Vector3 tempPos;
+		Vector3 treePos;
 		float[] basePosX = {334.6821f,450.9842f,42.69306f,499.9832f,-601.488f,-374.3826f,-232.2273f,-319.0903f,-141.6007f,136.7226f,156.5409f,685.1597f,720f};
 		for ( int i = 0; i < basePosX.Length; i++ ) {
-			trees = new GameObject ( "tree" );
-			trees.transform.parent = bgTop.transform;
-			tTemp = trees.AddComponent<Tree_Script>();
-			tTemp.SetSprite( treeSprites[Random.Range(0,3)] );
-			tTemp.ResetData();
-			tempPos = trees.transform.position;
-			tempPos.x = basePosX[i];
-			tTemp.SetDPos(tempPos);
-			eachTrees.Add(tTemp);
+			tree = new GameObject ( "tree" );
+			tree.transform.parent = bgTop.transform;
+			treeScript = tree.AddComponent<Tree_Script>();
+			treeScript.SetSprite( treeSprites[Random.Range(0,3)] );
+			treeScript.ResetData();
+			treePos = tree.transform.position;
+			treePos.x = basePosX[i];
+			treeScript.SetDPos(treePos);
+			eachTrees.Add(treeScript);
 		}
 
-		GameObject seed = null;
-		Wind_Script wTemp = null;
+		GameObject wind = null;
+		Wind_Script windScript = null;
 
 		for ( int i = 0; i < 5; i++ ) {
-			seed = new GameObject ( "wind" );
-			seed.transform.localScale = new Vector3(100,100,1);
-			seed.transform.parent = bgTop.transform;
-			wTemp = seed.AddComponent<Wind_Script>();
-			wTemp.SetSprite(treeSprites[3]);
-			wTemp.ResetData();
-			eachWinds.Add(wTemp);
-			seed.SetActive(false);
+			wind = new GameObject ( "wind" );
+			wind.transform.localScale = new Vector3(100,100,1);
+			wind.transform.parent = bgTop.transform;
+			windScript = wind.AddComponent<Wind_Script>();
+			windScript.SetSprite(treeSprites[3]);
+			windScript.ResetData();
+			eachWinds.Add(windScript);
+			wind.SetActive(false);
 		}
 	}
 
