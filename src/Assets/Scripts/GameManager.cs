@@ -54,7 +54,7 @@ public class GameManager : MonoSingleton<GameManager>
     public long gold {get; private set;}
 	public int characterMaxAttack {get; private set;}
 	public int characterMinAttack {get; private set;}
-	public int isTouchCnt {get; private set;}
+	public int touchCnt {get; private set;}
 	public int openGameStep {get; private set;}//확인된 포탈 (1~9)
 	public int currentGameStep {get; private set;}
 	public MonsterWaveAtt monsterWaveAtt;
@@ -82,9 +82,8 @@ public class GameManager : MonoSingleton<GameManager>
 		gameCamera = Camera.main.transform.parent.gameObject;
 
 		bgmAudioSource = gameObject.AddComponent<AudioSource>();
-		AudioClip bgmSound = Resources.Load("Sound/bgm/bgm", typeof(AudioClip)) as AudioClip;
 		bgmAudioSource.panLevel = 0;
-		bgmAudioSource.clip = bgmSound;
+		bgmAudioSource.clip = Resources.Load("Sound/bgm/bgm", typeof(AudioClip)) as AudioClip;
         bgmAudioSource.loop = true;
 
         touchAudioClip = Resources.Load("Sound/touch/touch", typeof(AudioClip)) as AudioClip;
@@ -117,7 +116,7 @@ public class GameManager : MonoSingleton<GameManager>
 		currentGameStep = 0;
 
 		waveSubCnt = 0;
-		isTouchCnt = 0;
+		touchCnt = 0;
 
 		monsterDamageFXPrefab = Resources.Load("Prefab/Etc/Damage_fx Prefab");
 		monsterTouchFXPrefab = Resources.Load("Prefab/Etc/Touch_fx Prefab");
@@ -223,7 +222,7 @@ public class GameManager : MonoSingleton<GameManager>
 
         if (battleState != BATTLE_STATE.BATTLE) return;
 
-        if(UICharacter_Script.current.feverCnt == 300.0f && isTouchCnt > 0)
+        if(UICharacter_Script.current.feverCnt == 300.0f && touchCnt > 0)
         {
             curSkillGauge += Time.deltaTime;
             UIManager.Inst.uiSkill_Script.SetSkillGauge(curSkillGauge, maxSkillGauge);
@@ -276,12 +275,10 @@ public class GameManager : MonoSingleton<GameManager>
 
 	void LoadData()
 	{
-		string goldStr = EncryptedPlayerPrefs.GetString("gold", "0");
-		gold = System.Convert.ToInt64(goldStr);
+		gold = System.Convert.ToInt64(EncryptedPlayerPrefs.GetString("gold", "0"));
 		UIGameEtc_Script.current.GoldChange();
 
-		int levelValue = EncryptedPlayerPrefs.GetInt("characterLV", 1);
-		SetCharacterLevel(levelValue);
+		SetCharacterLevel(EncryptedPlayerPrefs.GetInt("characterLV", 1));
 		skillLevel = EncryptedPlayerPrefs.GetInt("skillLV", 1);
 		touchLevel = EncryptedPlayerPrefs.GetInt("touchLV", 1);
 		openGameStep = EncryptedPlayerPrefs.GetInt("openGate", 1);
@@ -290,9 +287,9 @@ public class GameManager : MonoSingleton<GameManager>
 
 		int optionValue = EncryptedPlayerPrefs.GetInt("option", 21);// 00001 0101 (default)
 
-		bgmAudioSource.mute = (optionValue & 16) == 0 ? true : false;
-		effectSoundMute = (optionValue & 4) == 0 ? true : false;
-		vibrationOFF = (optionValue & 1) == 0 ? true : false;
+		bgmAudioSource.mute = (optionValue & 16) == 0;
+		effectSoundMute = (optionValue & 4) == 0;
+		vibrationOFF = (optionValue & 1) == 0;
 	}
 
     
@@ -321,7 +318,7 @@ public class GameManager : MonoSingleton<GameManager>
 			// 빠르게 터치하는 경우 TouchPhase.Began이 인식 안 되는 경우가 발생 -> moved 추가
 			if(Input.touches[i].phase == TouchPhase.Moved)
 			{
-				if(isTouchCnt < 2)
+				if(touchCnt < 2)
 				{
 					isTouch = true;
 				}
@@ -348,7 +345,7 @@ public class GameManager : MonoSingleton<GameManager>
 			}
 			else if(Input.touches[i].phase == TouchPhase.Began)
 			{
-				if(isTouchCnt < 2)
+				if(touchCnt < 2)
 				{
 					isTouch = true;
 				}
@@ -374,14 +371,14 @@ public class GameManager : MonoSingleton<GameManager>
 
 		if(isTouch)
 		{
-			if(isTouchCnt <= 0)
+			if(touchCnt <= 0)
 			{
-				isTouchCnt = 1;
+				touchCnt = 1;
                 StartCoroutine(ReleaseTouchCnt(0.2f));
 			}
 			else
 			{
-				isTouchCnt++;
+				touchCnt++;
 			}
 		}
 
@@ -392,9 +389,9 @@ public class GameManager : MonoSingleton<GameManager>
 	{
 		yield return new WaitForSeconds(nextTime);
 
-		isTouchCnt--;
+		touchCnt--;
 
-		if(isTouchCnt > 0)
+		if(touchCnt > 0)
 		{
 			StartCoroutine(ReleaseTouchCnt(nextTime));
 		}
@@ -684,7 +681,7 @@ public class GameManager : MonoSingleton<GameManager>
 		}
 	}
 
-	public void DisplayGoldDrop(long gold)
+	public void DisplayGoldDrop(long dropGold)
 	{
 		bool find = false;
 
@@ -695,7 +692,7 @@ public class GameManager : MonoSingleton<GameManager>
 				if(uiGoldDropScript.gameObject.activeSelf == false)
 				{
 					uiGoldDropScript.gameObject.SetActive(true);
-					uiGoldDropScript.SetGold(gold);
+					uiGoldDropScript.SetGold(dropGold);
 					find = true;
 				}
 			}
@@ -704,7 +701,7 @@ public class GameManager : MonoSingleton<GameManager>
 		if(!find)
 		{
 			UIGoldDrop_Script uiGoldDropScript = UIGoldDrop_Script.Create();
-			uiGoldDropScript.SetGold(gold);
+			uiGoldDropScript.SetGold(dropGold);
 			goldDropScripts.Add(uiGoldDropScript);
 		}
 
@@ -891,7 +888,7 @@ public class GameManager : MonoSingleton<GameManager>
 			waveSubCnt = (selectedStep - 1) * 24 + 1;
 		}
 		playBoostScale = 1.0f;
-		isTouchCnt = 0;
+		touchCnt = 0;
 		killCount = 0;
 		mAliveCnt = 0;
 		monsterCreateLoop = true;
@@ -1051,17 +1048,17 @@ public class GameManager : MonoSingleton<GameManager>
 	{
 		yield return new WaitForSeconds(nextTime);
 		mAliveCnt++;
-		int cnt = 0;
+		int createType = 0;
 
 		if(Random.Range(0, 2) == 0)
 		{
-			cnt = monsterWaveAtt.monsterCreateValue;
+			createType = monsterWaveAtt.monsterCreateValue;
 		}
 		else
 		{
-			cnt = Random.Range(0, monsterWaveAtt.monsterCreateValue + 1);
+			createType = Random.Range(0, monsterWaveAtt.monsterCreateValue + 1);
 		}
-		CreateMonster(cnt);
+		CreateMonster(createType);
 
 		if(nextCreate && monsterCreateLoop)
 		{
@@ -1155,7 +1152,7 @@ public class GameManager : MonoSingleton<GameManager>
 		}
 
         playBoostScale = 1.0f;
-		isTouchCnt = 0;
+		touchCnt = 0;
 		killCount = 0;
 		mAliveCnt = 0;
 		SaveData();

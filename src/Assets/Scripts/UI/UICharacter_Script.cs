@@ -46,13 +46,13 @@ public class UICharacter_Script : MonoBehaviour {
 	}
 
 	void Update () {
-		if( GameManager.Inst.isTouchCnt > 0 && feverCnt < 300 ){
+		if( GameManager.Inst.touchCnt > 0 && feverCnt < 300 ){
 			feverCnt += Time.deltaTime*10.0f;
 			if(feverCnt>300){
 				feverCnt=300;
 			}
 		}
-		else if( GameManager.Inst.isTouchCnt == 0 && feverCnt > 0 ){
+		else if( GameManager.Inst.touchCnt == 0 && feverCnt > 0 ){
 			feverCnt -= Time.deltaTime*20.0f;
 			if(feverCnt<0){
 				feverCnt=0;
@@ -91,7 +91,7 @@ public class UICharacter_Script : MonoBehaviour {
 		if(feverGauge.fillAmount < 0.5f)
 			return;
 
-		if(GameManager.Inst.isTouchCnt == 0)
+		if(GameManager.Inst.touchCnt == 0)
 			return;
 
 		Vector3 pos = basePos;
