@@ -187,7 +187,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiCharacter_Script = Create<UICharacter_Script>("Prefab/UI/UI Character Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiCharacter_Script = Create<UICharacter_Script>("Prefab/UI/UI Character Prefab");
 		}
 			
@@ -195,7 +195,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiSkill_Script = Create<UISkill_Script>("Prefab/UI/UI Skill Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiSkill_Script = Create<UISkill_Script>("Prefab/UI/UI Skill Prefab");
 		}
 			
@@ -203,7 +203,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiGameEtc_Script = Create<UIGameEtc_Script>("Prefab/UI/UI Game Etc Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiGameEtc_Script = Create<UIGameEtc_Script>("Prefab/UI/UI Game Etc Prefab");
 		}
 			
@@ -211,7 +211,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiShop_Script = Create<UIShop_Script>("Prefab/UI/UI Shop Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiShop_Script = Create<UIShop_Script>("Prefab/UI/UI Shop Prefab");
 		}
 			
@@ -219,7 +219,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiOption_Script = Create<UIOption_Script>("Prefab/UI/UI Option Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiOption_Script = Create<UIOption_Script>("Prefab/UI/UI Option Prefab");
 		}
 			
@@ -227,7 +227,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiGate_Script = Create<UIGate_Script>("Prefab/UI/UI Gate Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiGate_Script = Create<UIGate_Script>("Prefab/UI/UI Gate Prefab");
 		}
 			
@@ -235,7 +235,7 @@ public class UIManager : MonoSingleton<UIManager>
 			uiPopUp_Script = Create<UIPopUp_Script>("Prefab/UI/UI PopUp Prefab");
 		}
 		else{
-			UIManager.Inst.ResetDynamicRoot();
+			ResetDynamicRoot();
 			uiPopUp_Script = Create<UIPopUp_Script>("Prefab/UI/UI PopUp Prefab");
 		}
 	}
